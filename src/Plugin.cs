@@ -46,6 +46,7 @@ namespace REPOChaosDirector
         public static ConfigEntry<float> TooMuchBadDurabilityPercent;
         public static ConfigEntry<float> TooMuchBadFragilityPercent;
         public static ConfigEntry<KeyCode> PanelKey;
+        public static ConfigEntry<bool> DumpEnemyNames;
 
         private readonly Harmony _harmony = new Harmony(PluginGuid);
 
@@ -85,6 +86,7 @@ namespace REPOChaosDirector
 
             // Read through .Value on every frame by ChaosPanelUI, not cached here.
             PanelKey = Config.Bind("UI", "PanelKey", KeyCode.K, "Клавиша, при удержании которой показывается панель активных событий.");
+            DumpEnemyNames = Config.Bind("Debug", "DumpEnemyNames", false, "Один раз вывести в лог имена врагов из всех трёх пулов сложности (для настройки событий).");
 
             // UI creation is guarded on its own, so a UI failure still lets the patches below be
             // applied.

@@ -31,6 +31,7 @@ namespace REPOChaosDirector.Patches
                 if (ChaosNetworking.TryReadFromRoom(out List<ChaosEvent> events, out string stealVictimId))
                 {
                     EventState.SetActive(events, stealVictimId);
+                    foreach (ChaosEvent evt in events) EventBannerUI.Announce(evt);
                     // This can do nothing if the local avatar is not ready yet; the player-ready
                     // patch calls it again later.
                     EventApplier.TryApplyLocalPlayerEffects();
@@ -55,6 +56,7 @@ namespace REPOChaosDirector.Patches
             string stealVictimSteamId = PickStealVictimIfNeeded(rolled);
 
             EventState.SetActive(rolled, stealVictimSteamId);
+            foreach (ChaosEvent evt in rolled) EventBannerUI.Announce(evt);
             // Money is changed only here, on the host; clients get only their own per-player
             // effects.
             EventApplier.ApplyHostOnlyEffects();
