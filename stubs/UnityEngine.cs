@@ -309,11 +309,11 @@ namespace UnityEngine
         public static Texture2D whiteTexture { get; } = new Texture2D { name = "white" };
     }
 
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum HorizontalWrapMode { Wrap, Overflow }
-    public enum VerticalWrapMode { Truncate, Overflow }
+    public enum RenderMode { ScreenSpaceOverlay }
+    public enum FontStyle { Normal, Bold }
+    public enum TextAnchor { UpperLeft, MiddleCenter }
+    public enum HorizontalWrapMode { Wrap }
+    public enum VerticalWrapMode { Overflow }
 
     public class Canvas : Behaviour
     {
@@ -391,7 +391,7 @@ namespace UnityEngine.UI
 {
     public class CanvasScaler : Behaviour
     {
-        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
+        public enum ScaleMode { ScaleWithScreenSize }
 
         public ScaleMode uiScaleMode;
         public Vector2 referenceResolution;

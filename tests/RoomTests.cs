@@ -9,15 +9,24 @@ namespace REPOChaosDirector.Tests
 {
     public class RoomTests
     {
-        [Fact]
-        public void Host_PublishesEventsAndVictim_Client_ReadsThemAndAppliesItsOwnEffects()
+        /// <summary>
+        /// The host of a two-player room rolls from one tier at its level start.
+        /// </summary>
+        private static (PlayerAvatar host, PlayerAvatar second) HostRoll(int count, float veryGood = 0f, float reallyBad = 0f)
         {
             Host.NewLevel();
             PhotonNetwork.CreateRoom("room");
             PlayerAvatar host = Host.Player("host");
             PlayerAvatar second = Host.Player("second", false);
-            Host.Settings(4, 4, reallyBad: 1f);
+            Host.Settings(count, count, veryGood, reallyBad: reallyBad);
             Host.StartLevel();
+            return (host, second);
+        }
+
+        [Fact]
+        public void Host_PublishesEventsAndVictim_Client_ReadsThemAndAppliesItsOwnEffects()
+        {
+            (PlayerAvatar host, PlayerAvatar second) = HostRoll(4, reallyBad: 1f);
             List<string> published = Host.ActiveIds();
 
             Assert.Equal(string.Join(",", published), PhotonNetwork.CurrentRoom.CustomProperties["ChaosEventIds"]);
@@ -34,12 +43,7 @@ namespace REPOChaosDirector.Tests
         [Fact]
         public void Client_AppliesItsOwnPlayerEffects_AndAddsNoMoney()
         {
-            Host.NewLevel();
-            PhotonNetwork.CreateRoom("room");
-            PlayerAvatar host = Host.Player("host");
-            PlayerAvatar second = Host.Player("second", false);
-            Host.Settings(15, 15, veryGood: 1f);
-            Host.StartLevel();
+            (PlayerAvatar host, PlayerAvatar second) = HostRoll(15, veryGood: 1f);
             int currency = SemiFunc.StatGetRunCurrency();
 
             Host.JoinAsSecond(host, second);
@@ -80,12 +84,7 @@ namespace REPOChaosDirector.Tests
         [Fact]
         public void StealVictim_AloneLosesUpgradeLevels()
         {
-            Host.NewLevel();
-            PhotonNetwork.CreateRoom("room");
-            PlayerAvatar host = Host.Player("host");
-            PlayerAvatar second = Host.Player("second", false);
-            Host.Settings(4, 4, reallyBad: 1f);
-            Host.StartLevel();
+            (PlayerAvatar host, PlayerAvatar second) = HostRoll(4, reallyBad: 1f);
             Host.JoinAsSecond(host, second);
             Host.StartLevel();
 
