@@ -137,6 +137,7 @@ if (multiplayer)
     Engine.Frame(0.1f);
     Console.WriteLine($"Second player's events, as read from the room: {PanelText()}");
     Console.WriteLine($"Upgrade levels of {second.steamID}: {Levels(second)}");
+    Console.WriteLine($"Spawned near the second player: {string.Join(", ", UnityEngine.Object.FindObjectsOfType<GameObject>().Where(g => g.name.EndsWith("(Clone)") && !spawned.Contains(g)).Select(g => g.name))}");
 }
 
 static PlayerAvatar Avatar(string steamID, bool isLocal)

@@ -76,9 +76,16 @@ namespace Photon.Pun
         }
 
         /// <summary>
-        /// Instantiates what Resources holds under that name; null when it holds nothing.
+        /// A room object: only the master client may create one; null for any other client.
         /// </summary>
-        public static GameObject InstantiateRoomObject(string prefabName, Vector3 position, Quaternion rotation)
+        public static GameObject InstantiateRoomObject(string prefabName, Vector3 position, Quaternion rotation) =>
+            IsMasterClient ? Instantiate(prefabName, position, rotation) : null;
+
+        /// <summary>
+        /// An object this client owns: instantiates what Resources holds under that name; null when
+        /// it holds nothing.
+        /// </summary>
+        public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation)
         {
             GameObject prefab = Resources.Load<GameObject>(prefabName);
             return prefab == null ? null : Object.Instantiate(prefab, position, rotation);

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Photon.Pun;
 using REPOChaosDirector.Core;
 using UnityEngine;
 using Xunit;
@@ -24,9 +25,7 @@ namespace REPOChaosDirector.Tests
         public void PlayerReady_GrantsUpgrades_Heals_SpawnsSuppliesAndScooter_OncePerRoll()
         {
             Host.NewLevel();
-            ShopManager shop = new GameObject("ShopManager").AddComponent<ShopManager>();
-            shop.potentialItems.Add(new Item { name = "Item Health Pack", prefab = Host.Prefab("Items/Item Health Pack") });
-            Host.Prefab("Items/Item Vehicle Semiscooter Small");
+            Supplies();
             PlayerAvatar player = Host.Player("me");
             Host.SetEvents("goodman_gives_u_buffs", "just_be_happy", "fresh_start", "supples", "semiscouters");
 
@@ -38,6 +37,28 @@ namespace REPOChaosDirector.Tests
             Assert.Equal(3, Host.Clones().Count(g => g.name == "Items/Item Health Pack(Clone)"));
             GameObject scooter = Assert.Single(Host.Clones(), g => g.name == "Items/Item Vehicle Semiscooter Small(Clone)");
             Assert.Equal(2f, scooter.transform.position.z);
+        }
+
+        [Fact]
+        public void PlayerReady_OnAClient_SpawnsItsSuppliesAndScooter()
+        {
+            Host.NewLevel();
+            Supplies();
+            PhotonNetwork.CreateRoom("room");
+            PlayerAvatar second = Host.Player("second", false);
+            Host.JoinAsSecond(Host.Player("host", false), second);
+            Host.SetEvents("supples", "semiscouters");
+
+            second.AddToStatsManagerRPC();
+
+            Assert.Equal(4, Host.Clones().Count);
+        }
+
+        private static void Supplies()
+        {
+            ShopManager shop = new GameObject("ShopManager").AddComponent<ShopManager>();
+            shop.potentialItems.Add(new Item { name = "Item Health Pack", prefab = Host.Prefab("Items/Item Health Pack") });
+            Host.Prefab("Items/Item Vehicle Semiscooter Small");
         }
 
         [Fact]

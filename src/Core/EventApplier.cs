@@ -170,12 +170,23 @@ namespace REPOChaosDirector.Core
 
             if (SemiFunc.IsMultiplayer())
             {
-                // In multiplayer the spawn is a room object, so it outlives the client that
-                // spawned it; every client that runs this spawns its own.
-                PhotonNetwork.InstantiateRoomObject(
-                    SemiscooterResourcePath,
-                    spawnPos,
-                    Quaternion.identity);
+                // In multiplayer the host's spawn is a room object, so it outlives the client that
+                // spawned it; only the host may create one, so any other client spawns an object
+                // it owns. Every client that runs this spawns its own.
+                if (PhotonNetwork.IsMasterClient)
+                {
+                    PhotonNetwork.InstantiateRoomObject(
+                        SemiscooterResourcePath,
+                        spawnPos,
+                        Quaternion.identity);
+                }
+                else
+                {
+                    PhotonNetwork.Instantiate(
+                        SemiscooterResourcePath,
+                        spawnPos,
+                        Quaternion.identity);
+                }
             }
             else
             {
@@ -219,10 +230,21 @@ namespace REPOChaosDirector.Core
 
                 if (SemiFunc.IsMultiplayer())
                 {
-                    PhotonNetwork.InstantiateRoomObject(
-                        itemDef.prefab.ResourcePath,
-                        spawnPos,
-                        Quaternion.identity);
+                    // Only the host may create room objects; any other client spawns objects it owns.
+                    if (PhotonNetwork.IsMasterClient)
+                    {
+                        PhotonNetwork.InstantiateRoomObject(
+                            itemDef.prefab.ResourcePath,
+                            spawnPos,
+                            Quaternion.identity);
+                    }
+                    else
+                    {
+                        PhotonNetwork.Instantiate(
+                            itemDef.prefab.ResourcePath,
+                            spawnPos,
+                            Quaternion.identity);
+                    }
                 }
                 else
                 {

@@ -52,6 +52,7 @@ namespace REPOChaosDirector.UI
                 case EventTier.Neutral: return new Color(0.75f, 0.75f, 0.75f);
                 case EventTier.Bad: return new Color(0.95f, 0.55f, 0.15f);
                 case EventTier.ReallyBad: return new Color(0.90f, 0.15f, 0.15f);
+                case EventTier.TooMuchBad: return new Color(0.55f, 0.05f, 0.75f);
                 default: return Color.white;
             }
         }
