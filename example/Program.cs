@@ -108,7 +108,7 @@ Console.WriteLine($"Banner: {(bannerTitle == null ? "nothing drawn" : $"{bannerT
 Console.WriteLine($"Run currency: {currencyBefore} -> {SemiFunc.StatGetRunCurrency()}");
 Console.WriteLine($"Upgrade levels of {local.steamID}: {Levels(local)}");
 Console.WriteLine($"Health: {healthAtStart} after the level start, {healthAfterFrames} after the frames, {local.playerHealth.health} after the death ({(local.deadSet ? "dead" : "alive")})");
-List<GameObject> spawned = UnityEngine.Object.FindObjectsOfType<GameObject>().Where(g => g.name.EndsWith("(Clone)")).ToList();
+List<GameObject> spawned = Clones();
 Console.WriteLine($"Spawned near the player: {string.Join(", ", spawned.Where(g => !g.name.Contains("Grenade")).Select(g => g.name + " at " + g.transform.position))}");
 Console.WriteLine($"Grenades spawned: {spawned.Count(g => g.name.Contains("Grenade"))}");
 Console.WriteLine($"Enemies: {string.Join(", ", director.enemyList.Select(e => e.name))}; totalAmount {director.totalAmount}");
@@ -137,7 +137,7 @@ if (multiplayer)
     Engine.Frame(0.1f);
     Console.WriteLine($"Second player's events, as read from the room: {PanelText()}");
     Console.WriteLine($"Upgrade levels of {second.steamID}: {Levels(second)}");
-    Console.WriteLine($"Spawned near the second player: {string.Join(", ", UnityEngine.Object.FindObjectsOfType<GameObject>().Where(g => g.name.EndsWith("(Clone)") && !spawned.Contains(g)).Select(g => g.name))}");
+    Console.WriteLine($"Spawned near the second player: {string.Join(", ", Clones().Except(spawned).Select(g => g.name))}");
 }
 
 static PlayerAvatar Avatar(string steamID, bool isLocal)
@@ -157,6 +157,8 @@ static PrefabRef Prefab(string path)
     Resources.Register(path, new GameObject(path.Substring(path.LastIndexOf('/') + 1)));
     return new PrefabRef { ResourcePath = path };
 }
+
+static List<GameObject> Clones() => UnityEngine.Object.FindObjectsOfType<GameObject>().Where(g => g.name.EndsWith("(Clone)")).ToList();
 
 static IEnumerable<EnemySetup> Setups(params string[] names) => names.Select(n => new EnemySetup { name = n });
 
